@@ -8,7 +8,7 @@ namespace _Project.Scripts.Helpers
         private static readonly string[] Suffixes =
             { "", "k", "M", "B", "T", "Qa", "Qi", "Sx", "Sp", "Oc", "No", "Dc" };
 
-        public static string Format(float value, bool isSuffixWithSpace)
+        public static string Format(this float value, bool isSuffixWithSpace)
         {
             bool isNegative = value < 0;
             float absValue = Math.Abs(value);

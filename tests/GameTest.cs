@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test loads the game's scene afresh; the engine's state is shared, so the tests run one at a time.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly Scene Scene;
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(7);
+        Scene = Scene.Build();
+    }
+
+    public void Dispose() => Engine.Reset();
+
+    protected static void Run(float seconds) => Program.Run(seconds);
+
+    protected void Point(float x, float y) => Program.Glide(Scene.Camera, new Vector3(x, y));
+}
