@@ -55,7 +55,7 @@ public class JarShake : MonoBehaviour
         currentIntensity = Mathf.SmoothDamp(currentIntensity, targetIntensity, ref intensityVelocity, intensitySmoothTime);
         
         // вычисляем частоту дрожания
-        float shakeFrequency = Mathf.Lerp(maxShakeFrequency, minShakeFrequency, temp);
+        float shakeFrequency = Mathf.Lerp(minShakeFrequency, maxShakeFrequency, temp);
         
         // дрожание
         if (Time.time >= nextShakeTime && currentIntensity > 0.01f)

@@ -68,7 +68,7 @@ public class TemperatureController : MonoBehaviour
     [SerializeField] private Image overheatIcon;
 
     [Header("Система перегрева (искажение времени)")]
-    [SerializeField] private float criticalTemperature = 85f;
+    [SerializeField] private float criticalTemperature = 0.85f;
     [SerializeField] private float realOverheatDelay = 5f;
     [SerializeField] private float displayedOverheatDelay = 3f;
     [SerializeField] private bool enableTimeDistortion = true;
@@ -540,7 +540,7 @@ public class TemperatureController : MonoBehaviour
             }
 
             CurrentTemperature += currentHeatRate * Time.deltaTime * heatMultiplier;
-            UpdateVisualEffects(CurrentTemperature / 100f);
+            UpdateVisualEffects(CurrentTemperature);
 
             yield return null;
         }
@@ -599,7 +599,7 @@ public class TemperatureController : MonoBehaviour
             while (isHeatingActive && !isMouseOver)
             {
                 CurrentTemperature += passiveHeatRate * Time.deltaTime;
-                UpdateVisualEffects(CurrentTemperature / 100f);
+                UpdateVisualEffects(CurrentTemperature);
                 yield return null;
             }
         }
@@ -618,7 +618,7 @@ public class TemperatureController : MonoBehaviour
             {
                 // At the default 0.01 per second, going from 1 to 0 takes 100 seconds.
                 CurrentTemperature -= coolingRate * Time.deltaTime;
-                UpdateVisualEffects(CurrentTemperature / 100f);
+                UpdateVisualEffects(CurrentTemperature);
                 yield return null;
             }
 

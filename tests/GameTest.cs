@@ -23,4 +23,13 @@ public abstract class GameTest : IDisposable
     protected static void Run(float seconds) => Program.Run(seconds);
 
     protected void Point(float x, float y) => Program.Glide(Scene.Camera, new Vector3(x, y));
+
+    /// <summary>The jar standing in a sector, counted from 0; sector i stands at x = -6 + 4i.</summary>
+    protected GameObject Jar(int sector) => Scene.Sectors[sector].occupyingObject;
+
+    /// <summary>A part of an object by its name, active or not.</summary>
+    protected static T Part<T>(GameObject owner, string name) where T : Component =>
+        Array.Find(owner.transform.GetComponentsInChildren<T>(true), c => c.name == name);
+
+    protected TemperatureController Heat(int sector) => Jar(sector).GetComponent<TemperatureController>();
 }

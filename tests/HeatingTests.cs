@@ -1,0 +1,36 @@
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class HeatingTests : GameTest
+{
+    [Fact]
+    public void HoveredJarHeldAtTheTopBandCountsDownAndOverheats()
+    {
+        Run(0.1f);
+        Point(-6, 0);
+        Heat(0).SetTemperature(0.9f);
+        Run(0.5f);
+        var countdown = Part<TMP_Text>(Jar(0), "Countdown");
+        Assert.True(Heat(0).IsInOverheatWarning);
+        Assert.StartsWith("ПЕРЕГРЕВ 2.", countdown.text);
+        // The monitor ticks every 0.02 s, every second frame at 60 fps, adding one frame's time a tick.
+        Run(10.5f);
+        Assert.True(Heat(0).IsOverheatTriggered);
+        Assert.False(Heat(0).IsInOverheatWarning);
+    }
+
+    [Fact]
+    public void SteamEmissionFollowsTheTemperature()
+    {
+        Run(0.1f);
+        Point(-6, 0);
+        var steam = Part<ParticleSystem>(Jar(0), "Steam");
+        foreach (float temperature in new[] { 0.3f, 0.8f })
+        {
+            Heat(0).SetTemperature(temperature);
+            Run(0.2f);
+            Assert.InRange(steam.emission.rateOverTime.constant, 50 * Heat(0).CurrentTemperature - 1, 50 * Heat(0).CurrentTemperature + 1);
+        }
+    }
+}
