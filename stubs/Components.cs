@@ -105,7 +105,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {
@@ -163,7 +163,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum FillMethod { Horizontal, Radial360 }
         public float fillAmount = 1f;
         public FillMethod fillMethod;
     }

@@ -12,7 +12,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public enum Ease { Linear, InQuad, OutQuad, InOutQuad, InOutSine, OutBack }
     public enum LoopType { Restart, Yoyo }
-    public enum ShakeRandomnessMode { Full, Harmonic }
+    public enum ShakeRandomnessMode { Full }
 
     public abstract class Tween
     {

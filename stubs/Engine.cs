@@ -146,7 +146,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
