@@ -84,7 +84,7 @@ public static class Program
             var heat = jar.GetComponent<TemperatureController>();
             var countdown = jar.transform.GetComponentsInChildren<TMP_Text>().FirstOrDefault();
             return $"{zone.name}: {jar.name} {heat.CurrentTemperature:F2} bubbles {jar.transform.GetComponentsInChildren<JarBubble>().Length}"
-                + (countdown ? $" \"{countdown.text}\"" : "");
+                + (countdown && countdown.text != "" ? $" \"{countdown.text}\"" : "");
         });
         return $"[{Time.time:F2}s] currency \"{scene.CurrencyText.text}\" income \"{scene.IncomeText.text}\" | "
             + string.Join(" | ", sectors) + $" | cursor {(Cursor.current ? Cursor.current.name : "none")}";

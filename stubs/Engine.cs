@@ -507,7 +507,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = t.Assembly == typeof(Object).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (serialized && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (serialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         f.SetValue(target, Map(f.GetValue(source), map));
                 }
         }
