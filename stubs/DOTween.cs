@@ -296,11 +296,7 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic g, float endValue, float duration) =>
             Fade(g, duration, () => g.color, c => g.color = c, endValue);
         public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) =>
-            DOTween.Make(duration, () =>
-            {
-                float start = g.alpha;
-                return e => g.alpha = start + (endValue - start) * e;
-            }, g);
+            DOTween.To(() => g.alpha, x => g.alpha = x, endValue, duration).SetTarget(g);
 
         public static int DOKill(this Component target) => DOTween.Kill(target);
     }
