@@ -144,7 +144,7 @@ public class TemperatureController : MonoBehaviour
                 if (CurrentTemperature >= criticalTemperature)
                 {
                     // The first frame at or above the threshold only resets the timers. Counting
-                    // starts on the next tick, 0.02 seconds later.
+                    // starts on the next tick, one frame later.
                     if (!isInOverheatWarning)
                     {
                         StartOverheatWarning();
@@ -196,9 +196,9 @@ public class TemperatureController : MonoBehaviour
                 }
             }
 
-            // A fixed 0.02-second wait, but realTimer adds Time.deltaTime. With a frame rate below
-            // 50, one tick can advance the timer by more than 0.02.
-            yield return new WaitForSeconds(0.02f); // 50 FPS для плавности
+            // One tick a frame, so the Time.deltaTime added to realTimer is all the time since the
+            // last tick.
+            yield return null;
         }
     }
 

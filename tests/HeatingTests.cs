@@ -14,8 +14,7 @@ public class HeatingTests : GameTest
         var countdown = Part<TMP_Text>(Jar(0), "Countdown");
         Assert.True(Heat(0).IsInOverheatWarning);
         Assert.StartsWith("ПЕРЕГРЕВ 2.", countdown.text);
-        // The monitor ticks every 0.02 s, every second frame at 60 fps, adding one frame's time a tick.
-        Run(10.5f);
+        Run(5f);
         Assert.True(Heat(0).IsOverheatTriggered);
         Assert.False(Heat(0).IsInOverheatWarning);
 
