@@ -18,6 +18,9 @@ public class AudioManager : MonoBehaviour
     
     // Словарь для быстрого доступа
     private Dictionary<string, SoundCollection> soundDictionary;
+
+    private Coroutine musicFadeCoroutine;
+    private float musicVolume;
     
     // Синглтон
     public static AudioManager Instance { get; private set; }
@@ -165,9 +168,8 @@ public class AudioManager : MonoBehaviour
         source.outputAudioMixerGroup = sfxMixerGroup;
         source.Play();
         
-        // Destroyed 0.1 s after the clip's length; a pitch below 1 plays longer and can be cut
-        // off.
-        Destroy(soundObject, clipToPlay.length + 0.1f);
+        // Destroyed 0.1 s after the clip ends; a pitch below 1 plays it for longer than its length.
+        Destroy(soundObject, clipToPlay.length / source.pitch + 0.1f);
     }
     
     private float GetRandomPitch(SoundCollection collection)
@@ -180,8 +182,11 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void PlayMusic(AudioClip musicClip, float fadeTime = 1f)
     {
-        // Each call starts another fade; overlapping calls both write musicSource.volume.
-        StartCoroutine(FadeMusic(musicClip, fadeTime));
+        // A fade still running is stopped, and the volume saved before it stays the one to fade back
+        // in to.
+        if (musicFadeCoroutine != null) StopCoroutine(musicFadeCoroutine);
+        else musicVolume = musicSource.volume;
+        musicFadeCoroutine = StartCoroutine(FadeMusic(musicClip, fadeTime));
     }
     
     private System.Collections.IEnumerator FadeMusic(AudioClip newClip, float fadeTime)
@@ -208,12 +213,13 @@ public class AudioManager : MonoBehaviour
         timer = 0f;
         while (timer < fadeTime)
         {
-            musicSource.volume = Mathf.Lerp(0f, startVolume, timer / fadeTime);
+            musicSource.volume = Mathf.Lerp(0f, musicVolume, timer / fadeTime);
             yield return null;
             timer += Time.deltaTime;
         }
         
         // Restores the exact volume saved before the fade, since the loop stops just short of it.
-        musicSource.volume = startVolume;
+        musicSource.volume = musicVolume;
+        musicFadeCoroutine = null;
     }
 }

@@ -122,9 +122,11 @@ public class DragDropManager : MonoBehaviour
         // Сброс состояний после перетаскивания
         foreach (var zone in allDropZones) zone.Deselect();
 
-        // Both are cleared so Update stops selecting zones.
+        // These are cleared so Update stops selecting zones and the next drag does not fall back to
+        // this drag's zone.
         currentSelectedZone = null;
         currentDraggedItem = null;
+        previousZone = null;
         
         var shake = draggedItem.GetComponent<JarShake>();
         if (shake != null) shake.IsWork = true;

@@ -90,7 +90,7 @@ public class DropZone : MonoBehaviour
         // The item ends up at objectPostion, not at the zone's own position.
         go.transform.parent = objectPostion;
         go.transform.localPosition = Vector3.zero;
-        go.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        go.transform.localRotation = Quaternion.identity;
         scaleTween?.Kill();
         colorTween?.Kill();
         

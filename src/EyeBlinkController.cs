@@ -60,7 +60,7 @@ public class EyeBlinkController : MonoBehaviour
 
     private IEnumerator BlinkRoutine()
     {
-        // The offset delay runs again whenever ForceBlink restarts this routine.
+        // ForceBlink clears the offset, so a forced restart blinks at once.
         yield return new WaitForSeconds(randomOffset);
         
         while (true)
@@ -200,7 +200,8 @@ public class EyeBlinkController : MonoBehaviour
     {
         if (currentMode != BlinkMode.AlwaysOpen && currentMode != BlinkMode.AlwaysClosed)
         {
-            // Restarting the routine also replays the random initial delay before the next blink.
+            // The start offset is dropped so the restarted routine blinks at once.
+            randomOffset = 0f;
             StopCoroutine(blinkCoroutine);
             blinkCoroutine = StartCoroutine(BlinkRoutine());
         }

@@ -62,6 +62,9 @@ public class JarBubblePool : MonoBehaviour
     /// </summary>
     public void ReturnBubble(JarBubble bubble)
     {
+        // Back under the pool, so a spawner that goes with its scene does not take queued bubbles
+        // along.
+        bubble.transform.parent = transform;
         bubble.gameObject.SetActive(false);
         pool.Enqueue(bubble);
     }

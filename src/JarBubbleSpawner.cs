@@ -7,11 +7,11 @@ public class JarBubbleSpawner : MonoBehaviour
     public BubbleBoundaries boundaries;  // Границы пузырей
 
     /// <summary>
-    /// The curves are sampled at this value directly. SetTemperature clamps it to 0..100.
+    /// The curves are sampled at this value directly. SetTemperature clamps it to 0..1.
     /// </summary>
-    [Header("Температура (0..100)")]
+    [Header("Температура (0..1)")]
     [Range(0, 1)]
-    public float temperature = 0.1f; // значение от 0 (медленный спавн) до 100 (быстрый)
+    public float temperature = 0.1f; // значение от 0 (медленный спавн) до 1 (быстрый)
 
     [Header("Зависимости от температуры")]
     public AnimationCurve spawnRateCurve;  // зависимость скорости спавна
@@ -104,7 +104,7 @@ public class JarBubbleSpawner : MonoBehaviour
     public void SetTemperature(float newTemp)
     {
         // Ограничиваем диапазон
-        temperature = Mathf.Clamp(newTemp, 0f, 100f);
+        temperature = Mathf.Clamp(newTemp, 0f, 1f);
 
         // Останавливаем предыдущую корутину, чтобы не было дублирующих циклов
         StopAllCoroutines();

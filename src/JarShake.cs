@@ -19,7 +19,7 @@ public class JarShake : MonoBehaviour
         {
             _isWork = value;
             if (!_isWork)
-                shakeTween?.Kill();
+                shakeTween?.Kill(true);
         }
     } 
     
@@ -67,8 +67,8 @@ public class JarShake : MonoBehaviour
     
     void DoShake(float intensity)
     {
-        // останавливаем предыдущее дрожание
-        shakeTween?.Kill();
+        // останавливаем предыдущее дрожание, доводя его до конца, чтобы банка вернулась на место
+        shakeTween?.Kill(true);
         
         // создаем случайные смещения
         Vector3 randomOffset = new Vector3(

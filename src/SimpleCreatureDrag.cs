@@ -147,6 +147,7 @@ public class SimpleCreatureDrag : MonoBehaviour
             else
             {
                 CursorManager.Instance.SetDefaultCursor();
+                OffOutline();
             }
         }
         

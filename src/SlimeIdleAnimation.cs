@@ -24,6 +24,7 @@ public class SlimeIdleAnimation : MonoBehaviour
     private Sequence idleSequence;
 
     private float currentSpeed = 1f;
+    private float sequenceSpeed = 1f;
 
     public float AnimationSpeed
     {
@@ -55,6 +56,7 @@ public class SlimeIdleAnimation : MonoBehaviour
         idleSequence?.Kill();
 
         idleSequence = DOTween.Sequence();
+        sequenceSpeed = currentSpeed;
 
         // Durations are divided by the speed picked at build time. At speed 1 with defaults, one
         // cycle is 0.5 s squash, 0.5 s stretch, 0.3 s settle and 0.5 s wait, 1.8 s in all.
@@ -92,8 +94,9 @@ public class SlimeIdleAnimation : MonoBehaviour
     {
         if (idleSequence != null && idleSequence.IsActive())
         {
-            // This only scales the sequence already built; step durations are not recomputed.
-            idleSequence.timeScale = currentSpeed;
+            // Step durations already hold the speed the sequence was built with, so the time scale
+            // only makes up the difference.
+            idleSequence.timeScale = currentSpeed / sequenceSpeed;
         }
     }
 

@@ -109,7 +109,8 @@ public class TemperatureBar : MonoBehaviour
             targetColor = criticalColor;
         }
 
-        fillImageSprite.DOColor(targetColor, 0.2f);
+        // While blinking, BlinkRoutine alone tweens the colour, so the blink fade is not overridden.
+        if (!isBlinking) fillImageSprite.DOColor(targetColor, 0.2f);
         // Kept so the bar can return to this colour when blinking stops.
         currentColor = targetColor;
     }

@@ -549,6 +549,9 @@ public class TemperatureController : MonoBehaviour
         if (heatingSound != null) heatingSound.Stop();
         if (steamParticles != null) steamParticles.Stop();
         currentHeatRate = 0f;
+        // Cleared so the checker can start heating again if the pointer comes back before its
+        // next tick.
+        heatingCoroutine = null;
     }
 
     /// <summary>
@@ -624,6 +627,9 @@ public class TemperatureController : MonoBehaviour
 
             if (coolingSound != null) coolingSound.Stop();
         }
+
+        // Cleared so the checker starts cooling again once the temperature is raised while idle.
+        coolingCoroutine = null;
     }
 
     void UpdateVisualEffects(float normalizedTemp)

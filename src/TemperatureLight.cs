@@ -31,6 +31,7 @@ public class TemperatureLight : MonoBehaviour
     private float targetIntensity;
     private float currentIntensity;
     private Tween intensityTween;
+    private Tween returnTween;
     private Sequence pulseSequence;
     private bool isPulsing = false;
 
@@ -99,7 +100,9 @@ public class TemperatureLight : MonoBehaviour
         }
 
         // Плавное движение к целевой интенсивности
+        // While pulsing, the pulse sequence alone drives the intensity.
         intensityTween?.Kill();
+        if (isPulsing) return;
         intensityTween = DOTween.To(
             () => light2D.intensity,
             x => light2D.intensity = x,
@@ -152,8 +155,8 @@ public class TemperatureLight : MonoBehaviour
             // Возвращаем к целевой интенсивности
             if (light2D != null)
             {
-                // This short return tween is not stored, so nothing else kills it.
-                DOTween.To(
+                // Stored so that OnDestroy can kill it.
+                returnTween = DOTween.To(
                      () => light2D.intensity,
                      x => light2D.intensity = x,
                      targetIntensity,
@@ -175,6 +178,7 @@ public class TemperatureLight : MonoBehaviour
     void OnDestroy()
     {
         intensityTween?.Kill();
+        returnTween?.Kill();
         pulseSequence?.Kill();
     }
 }

@@ -30,8 +30,14 @@ namespace DG.Tweening
         internal virtual void Startup() { }
         internal abstract void Render(float local, int loop);
 
-        public void Kill()
+        /// <summary>With complete, a finite tween first jumps to its end and calls its OnComplete.</summary>
+        public void Kill(bool complete = false)
         {
+            if (complete && active && !this.complete && loops >= 0)
+            {
+                Goto(FullDuration);
+                onComplete?.Invoke();
+            }
             active = false;
             DOTween.tweens.Remove(this);
         }

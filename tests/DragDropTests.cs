@@ -29,6 +29,14 @@ public class DragDropTests : GameTest
         Assert.True(jar.GetComponent<AudioSource>().isPlaying);
         Point(0, 3);
         Assert.Equal("default", Cursor.current.name);
+
+        var stray = new GameObject("Stray");
+        stray.transform.position = new Vector3(0, 3, 0);
+        DragDropManager.Instance.StartDragging(stray);
+        Run(0);
+        DragDropManager.Instance.StopDragging(stray);
+        Assert.Null(stray.transform.parent);
+        Assert.False(Scene.Sectors[2].IsOccupied());
     }
 
     [Fact]

@@ -16,7 +16,9 @@ public class FeedbackTests : GameTest
             if (Jar(0).transform.localPosition == Vector3.zero) coldAtRest++;
             if (Jar(1).transform.localPosition == Vector3.zero) hotAtRest++;
         }
-        Assert.True(coldAtRest > 60 && hotAtRest < 20, $"cold jar at rest {coldAtRest} frames, hot jar {hotAtRest}");
+        Assert.True(coldAtRest > 60 && hotAtRest < coldAtRest / 2, $"cold jar at rest {coldAtRest} frames, hot jar {hotAtRest}");
+        Jar(1).GetComponent<JarShake>().IsWork = false;
+        Assert.Equal(Vector3.zero, Jar(1).transform.localPosition);
     }
 }
 
@@ -46,6 +48,30 @@ public class TemperatureFeedbackTests : GameTest
         Assert.False(first.gameObject.activeSelf);
         Assert.InRange(first.transform.position.y, 0.5f, 1.1f);
         Assert.InRange(Scene.Pool.GetComponentsInChildren<JarBubble>(true).Length, 1, 20);
+
+        var spawner = Jar(1).GetComponent<JarBubbleSpawner>();
+        spawner.SetTemperature(50f);
+        Assert.Equal(1f, spawner.temperature);
+    }
+
+    [Fact]
+    public void BubblesStayUsableAfterAJarHoldingReturnedOnesIsGone()
+    {
+        Run(0.1f);
+        Heat(1).SetTemperature(1f);
+        Run(3f);
+        Object.Destroy(Jar(1));
+        Heat(0).SetTemperature(1f);
+        var shown = new HashSet<JarBubble>();
+        int appeared = 0;
+        for (int frame = 0; frame < 120; frame++)
+        {
+            Run(0);
+            var now = new HashSet<JarBubble>(Jar(0).transform.GetComponentsInChildren<JarBubble>());
+            foreach (var bubble in now) if (!shown.Contains(bubble)) appeared++;
+            shown = now;
+        }
+        Assert.True(appeared > 9, $"{appeared} bubbles appeared in two seconds");
     }
 
     [Fact]
@@ -71,7 +97,7 @@ public class TemperatureFeedbackTests : GameTest
             Run(0);
             lowest = Mathf.Min(lowest, bar.fillImageSprite.color.a);
         }
-        Assert.True(lowest < 0.95f, $"alpha never went below {lowest}");
+        Assert.True(lowest < 0.5f, $"alpha never went below {lowest}");
     }
 
     [Fact]

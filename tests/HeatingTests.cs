@@ -56,6 +56,22 @@ public class HeatingTests : GameTest
     }
 
     [Fact]
+    public void HoveredJarKeepsWarmingAfterThePointerSlipsOffAndBackWithinATick()
+    {
+        Run(0.1f);
+        Point(-6, 0);
+        for (int phase = 0; phase < 6; phase++)
+        {
+            float before = Heat(0).CurrentTemperature;
+            Input.mousePosition = Scene.Camera.WorldToScreenPoint(new Vector3(0, 3));
+            Run(0);
+            Input.mousePosition = Scene.Camera.WorldToScreenPoint(new Vector3(-6, 0));
+            Run(0.3f + phase / 60f);
+            Assert.True(Heat(0).CurrentTemperature > before, $"no warming after the slip at phase {phase}");
+        }
+    }
+
+    [Fact]
     public void ToggledHeatingWarmsAnUnhoveredJarAfterTheDelay()
     {
         Run(0.1f);

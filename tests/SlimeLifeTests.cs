@@ -29,6 +29,23 @@ public class SlimeLifeTests : GameTest
     }
 
     [Fact]
+    public void BreathingRunsAtTheSpeedSetLater()
+    {
+        Run(1f);
+        var form = Form.transform;
+        Form.GetComponent<SlimeIdleAnimation>().SetSpeed(2f);
+        var starts = new System.Collections.Generic.List<float>();
+        bool atRest = false;
+        for (int frame = 0; frame < 240; frame++)
+        {
+            Run(0);
+            if (atRest && form.localScale.y < 1f) starts.Add(Time.time);
+            atRest = form.localScale == Vector3.one;
+        }
+        Assert.Equal(0.9f, starts[2] - starts[1], 1);
+    }
+
+    [Fact]
     public void EyelidsBlinkStayClosedOnRequestAndMoveToTheNewState()
     {
         Run(0.1f);

@@ -62,5 +62,13 @@ public class SoundTests : GameTest
         Assert.InRange(Scene.Music.volume, 0.3f, 0.5f);
         Run(1f);
         Assert.Equal(0.8f, Scene.Music.volume);
+
+        var next = new AudioClip { name = "next", length = 60f };
+        AudioManager.Instance.PlayMusic(song);
+        Run(0.5f);
+        AudioManager.Instance.PlayMusic(next);
+        Run(2.5f);
+        Assert.Same(next, Scene.Music.clip);
+        Assert.Equal(0.8f, Scene.Music.volume);
     }
 }

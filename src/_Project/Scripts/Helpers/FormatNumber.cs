@@ -24,9 +24,9 @@ namespace _Project.Scripts.Helpers
             float adjustedValue = absValue;
             int suffixIndex = 0;
 
-            // Divides by 1000 per suffix step, so 12345 gives "12.3k". Past "Dc" the leading
-            // number can exceed 1000.
-            while (adjustedValue >= 1000 && suffixIndex < Suffixes.Length - 1)
+            // Divides by 1000 per suffix step, so 12345 gives "12.3k", and 999960 rounds up to
+            // "1.0M". Past "Dc" the leading number can exceed 1000.
+            while (Math.Round(adjustedValue, 1) >= 1000 && suffixIndex < Suffixes.Length - 1)
             {
                 adjustedValue /= 1000f;
                 suffixIndex++;
