@@ -67,13 +67,12 @@ public class JarBubbleSpawner : MonoBehaviour
         // Берём пузырёк из пула
         JarBubble bubble = JarBubblePool.Instance.GetBubble(spawnPos);
 
-        // Случайные параметры размера
-        float minSize = Random.Range(0.0f, 0.75f);
-        // Both sizes are drawn independently, so minSize can be larger than maxSize. sortingLayers
-        // must hold at least one entry.
-        float maxSize = Random.Range(0.2f, 1f);
+        // Случайные прозрачность и размер
+        float alpha = Random.Range(0.0f, 0.75f);
+        float size = Random.Range(0.2f, 1f);
 
         // Случайно выбираем слой
+        // sortingLayers must hold at least one entry.
         string selectedLayer = sortingLayers[Random.Range(0, sortingLayers.Length)];
 
         // Случайный + зависимый от температуры множитель скорости
@@ -88,8 +87,8 @@ public class JarBubbleSpawner : MonoBehaviour
         // Инициализируем пузырёк
         bubble.Init(
             boundaries.WorldUpperY,
-            minSize,
-            maxSize,
+            alpha,
+            size,
             finalSpeed,
             selectedLayer
         );
