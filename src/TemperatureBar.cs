@@ -129,8 +129,8 @@ public class TemperatureBar : MonoBehaviour
 
                 // Above 0.9 the bar blinks fast, otherwise slow; with defaults, 0.85 to 0.9 is the
                 // slow band.
-                float NewblinkRate = t >= 0.9f ? fastBlinkRate : slowBlinkRate;
-                blinkCoroutine = StartCoroutine(BlinkRoutine(NewblinkRate));
+                float newBlinkRate = t >= 0.9f ? fastBlinkRate : slowBlinkRate;
+                blinkCoroutine = StartCoroutine(BlinkRoutine(newBlinkRate));
                 isBlinking = true;
             }
             else
