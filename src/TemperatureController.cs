@@ -272,13 +272,11 @@ public class TemperatureController : MonoBehaviour
             overheatCountdownText.text = timeText;
 
             // Цвет текста меняется с нарастанием опасности
-            float danger = realProgress;
-
-            if (danger >= 0.9f)
+            if (realProgress >= 0.9f)
             {
                 overheatCountdownText.color = Color.red;
             }
-            else if (danger >= 0.7f)
+            else if (realProgress >= 0.7f)
             {
                 overheatCountdownText.color = new Color(1f, 0.5f, 0f); // Оранжевый
             }
@@ -292,9 +290,7 @@ public class TemperatureController : MonoBehaviour
         if (overheatIcon != null && overheatIcon.fillMethod == Image.FillMethod.Radial360)
         {
             // FillAmount зависит от отображаемого прогресса
-            float realFill = displayedTimer / displayedOverheatDelay;
-
-            overheatIcon.fillAmount = realFill;
+            overheatIcon.fillAmount = displayedTimer / displayedOverheatDelay;
         }
     }
 
