@@ -55,15 +55,13 @@ public class ResourceDisplay : MonoBehaviour
 
     private void UpdateCurrencyDisplay(float newValue)
     {
-        string formattedValue = newValue.Format(true);
-        currencyText.text = formattedValue;
+        currencyText.text = newValue.Format(true);
         AnimateCurrencyGain();
     }
 
     private void UpdateIncomeDisplay(float newValue)
     {
-        string formattedValue = $"(+{newValue.Format(true)}/c)";
-        incomeText.text = formattedValue;
+        incomeText.text = $"(+{newValue.Format(true)}/c)";
         AnimateIncomeChange();
         // Written after the display and pulse, and nothing shown reads it.
         currentIncome = newValue;
