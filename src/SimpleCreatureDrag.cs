@@ -5,8 +5,8 @@ using UnityEngine.Rendering;
 public class SimpleCreatureDrag : MonoBehaviour
 {
     [Header("Обводка")]
-    public UnityEngine.SpriteRenderer outlineSprite;
-    [SerializeField] public float outlineColorAnimationDuration = 0.3f;
+    public SpriteRenderer outlineSprite;
+    public float outlineColorAnimationDuration = 0.3f;
     public Color outlineOnColor = new Color(0f, 0f, 0f, 1f);
     public Color outlineOffColor = new Color(0f, 0f, 0f, 0f);
     
